@@ -223,8 +223,12 @@ public class GameTests
             Press();
         }
         Assert.Equal(0f, m_Scene.Cover.color.a);
-        Assert.Equal("b", m_Scene.Drawn()[ghost]);
         Assert.Equal("@", m_Scene.Drawn()[new Vector2Int(512, 512)]);
+        while (Numbers().Any() && frames++ < 70)
+        {
+            Press();
+        }
+        Assert.Equal("b", m_Scene.Drawn()[ghost]);
     }
 
     [Fact]
