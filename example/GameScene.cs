@@ -41,8 +41,9 @@ public class GameScene
         Set(wipe.AddComponent<ScreenWipe>(), "m_Cover", scene.Cover);
 
         GameObject keeper = Make("Keeper", "N", 600);
-        Make("Notification", "!", 900).transform.SetParent(keeper.transform);
-        keeper.transform.GetChild(0).localPosition = new Vector3(0f, 1f, 0f);
+        Transform notification = Make("Notification", "!", 900).transform;
+        notification.SetParent(keeper.transform);
+        notification.localPosition = new Vector3(0f, 1f, 0f);
         scene.Keeper = keeper.AddComponent<DialogueEntity>();
         scene.Keeper.BoardPosition = new Vector2Int(510, 514);
         scene.Keeper.m_Talkable = true;
