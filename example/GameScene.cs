@@ -95,14 +95,22 @@ public class GameScene
         Dictionary<Vector2Int, SpriteRenderer> top = new Dictionary<Vector2Int, SpriteRenderer>();
         foreach (SpriteRenderer renderer in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>())
         {
-            Vector3 position = renderer.transform.position;
-            Vector2Int cell = new Vector2Int((int)Math.Round(position.x), (int)Math.Round(position.y));
+            Vector2Int cell = CellOf(renderer);
             if (renderer.sprite != null && (!top.ContainsKey(cell) || renderer.sortingOrder > top[cell].sortingOrder))
             {
                 top[cell] = renderer;
             }
         }
         return top.ToDictionary(pair => pair.Key, pair => pair.Value.sprite.name);
+    }
+
+    /// <summary>
+    /// The board cell a renderer is drawn at.
+    /// </summary>
+    public static Vector2Int CellOf(SpriteRenderer renderer)
+    {
+        Vector3 position = renderer.transform.position;
+        return new Vector2Int((int)Math.Round(position.x), (int)Math.Round(position.y));
     }
 
     /// <summary>

@@ -95,11 +95,6 @@ public class GameTests
         return UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.sprite != null && char.IsDigit(r.sprite.name[0])).ToArray();
     }
 
-    static Vector2Int CellOf(SpriteRenderer renderer)
-    {
-        return new Vector2Int((int)Math.Round(renderer.transform.position.x), (int)Math.Round(renderer.transform.position.y));
-    }
-
     [Fact]
     public void StartPutsThePlayerAtTheCentreOfAnOpenBlockAmongHiddenGhosts()
     {
@@ -176,12 +171,12 @@ public class GameTests
         }
         SpriteRenderer[] numbers = Numbers().Except(before).ToArray();
         Assert.Equal(counts.OrderBy(p => p.Key.x).ThenBy(p => p.Key.y),
-            numbers.ToDictionary(CellOf, r => r.sprite.name).OrderBy(p => p.Key.x).ThenBy(p => p.Key.y));
+            numbers.ToDictionary(GameScene.CellOf, r => r.sprite.name).OrderBy(p => p.Key.x).ThenBy(p => p.Key.y));
 
         Vector3 start = numbers[0].transform.position;
         Press();
         Assert.NotEqual(start, numbers[0].transform.position);
-        Assert.All(numbers, r => Assert.Contains(CellOf(r), counts.Keys));
+        Assert.All(numbers, r => Assert.Contains(GameScene.CellOf(r), counts.Keys));
 
         bool faded = false;
         for (int frame = 0; frame < 40 && Numbers().Intersect(numbers).Any(); frame++)
