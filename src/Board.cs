@@ -186,7 +186,7 @@ public class Board
 		m_Board [cellPos.x, cellPos.y].Reveal ();
 	}
 
-	bool OnBoard(Vector2Int cellPos)
+	public bool OnBoard(Vector2Int cellPos)
 	{
 		// Valid coordinates run from 0 to m_BoardSize - 1 on both axes.
 		return !(cellPos.x < 0 || cellPos.x > m_BoardSize - 1 || cellPos.y < 0 || cellPos.y > m_BoardSize - 1);
@@ -196,11 +196,10 @@ public class Board
 	{
 		int count = 0;
 
-		// Scans the 3x3 block around the cell; the cell itself is skipped and no bounds check is
-		// made, so edge cells index outside the array.
+		// Scans the 3x3 block around the cell; the cell itself and cells off the board are skipped.
 		for (int y = cellPos.y - 1; y < cellPos.y + 2; y++) {
 			for (int x = cellPos.x - 1; x < cellPos.x + 2; x++) {
-				if (x == cellPos.x && y == cellPos.y) {
+				if ((x == cellPos.x && y == cellPos.y) || !OnBoard(new Vector2Int(x, y))) {
 					continue;
 				}
                 // Only hidden or marked entities count, so revealed or graved ghosts stop adding

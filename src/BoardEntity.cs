@@ -29,13 +29,13 @@ public class BoardEntity : MonoBehaviour
         print("Move");
 
         Vector2Int newPos = BoardPosition + moveDir;
-        // Lower rows draw on top; this uses the position before the move, unlike SetPosition.
-        m_SpriteRenderer.sortingOrder = 1024 - BoardPosition.y;
 
         // The move succeeds only onto a non-hidden cell that no other entity holds.
         if (BoardManager.CheckCollision(newPos))
         {
             BoardPosition = newPos;
+            // Lower rows draw on top, as in SetPosition.
+            m_SpriteRenderer.sortingOrder = 1024 - BoardPosition.y;
             return true;
         }
 

@@ -159,8 +159,8 @@ public class BoardManager : MonoBehaviour
 
     public bool CheckCollision(int x, int y)
     {
-        // A cell is walkable only if it is revealed or graved and free of entities.
-        return !m_Board.GetCell(x, y).Hidden && CheckEntityCollision(x, y);
+        // A cell is walkable only if it is on the board, revealed or graved and free of entities.
+        return m_Board.OnBoard(new Vector2Int(x, y)) && !m_Board.GetCell(x, y).Hidden && CheckEntityCollision(x, y);
     }
 
     public bool CheckEntityCollision(int x, int y)
@@ -229,10 +229,10 @@ public class BoardManager : MonoBehaviour
 	{
 		List<Vector2Int> positions = new List<Vector2Int> ();
 
-		// Only cells in the 3x3 block that are already visible get numbers.
+		// Only cells in the 3x3 block that are on the board and already visible get numbers.
 		for (int y = pos.y - 1; y < pos.y + 2; y++) {
 			for (int x = pos.x - 1; x < pos.x + 2; x++) {
-				if (!m_Board.GetCell (x, y).Hidden) {
+				if (m_Board.OnBoard (new Vector2Int (x, y)) && !m_Board.GetCell (x, y).Hidden) {
 					positions.Add (new Vector2Int (x, y));
 				}
 			}

@@ -62,5 +62,8 @@ public class BoardTests
 
         // (0, 0) hidden and (2, 0) marked count; the cell itself, revealed, graved and distant ghosts do not.
         Assert.Equal(2, board.CheckSurroundingEntities(centre));
+        // Cells on the first and last rows and columns count only their neighbours on the board.
+        Assert.Equal(1, board.CheckSurroundingEntities(new Vector2Int(0, 0)));
+        Assert.Equal(1, board.CheckSurroundingEntities(new Vector2Int(3, 2)));
     }
 }

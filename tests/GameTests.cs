@@ -136,11 +136,14 @@ public class GameTests
         Press(KeyCode.LeftArrow);
         Press(KeyCode.LeftArrow);
         Assert.Equal(new Vector2Int(511, 514), m_Scene.Player.BoardPosition);
+        Assert.False(BoardManager.CheckCollision(new Vector2Int(1024, 512)));
     }
 
     [Fact]
     public void DiggingRevealsTheCellAndFloatsGhostCountsThatFade()
     {
+        BoardManager.Instance.SpawnNumbers(new Vector2Int(0, 0));
+        Assert.Empty(Numbers());
         Vector2Int cell = GhostEast() - new Vector2Int(1, 0);
         ReachFromWest(cell);
         SpriteRenderer[] before = Numbers();
