@@ -61,7 +61,7 @@ public class Board
                 if (UnityEngine.Random.value < spawnRate)
                 {
                     Board[x, y].m_EntityID = 1;
-                    Board[x, y].m_EntityType = global::EntityType.Ghost;
+                    Board[x, y].m_EntityType = EntityType.Ghost;
                 }
 
             }
@@ -210,8 +210,7 @@ public class Board
                 }
             }
 		}
-		// Post-increment returns the value before adding, so the result is the plain count.
-		return count++;
+		return count;
 	}
 
 }
