@@ -45,11 +45,10 @@ public class BoardChunk : MonoBehaviour {
 
 	}
 
-	public void RebuildChunk(Cell[,] chunkData, Vector2Int bottomLeft){
-		m_Anchor = bottomLeft;
+	public void RebuildChunk(Cell[,] chunkData, Vector2Int center){
+		m_Anchor = center;
 		
-		// The given point is treated as the window centre: 512,512 with size 64 gives an anchor of
-		// 480,480.
+		// The anchor is the window's bottom left: a centre of 512,512 with size 64 gives 480,480.
 		m_Anchor -= new Vector2Int (ChunkSize/2, ChunkSize/2);
 		// Clamped at zero so the window never starts off the low edge; the high edge is not
 		// clamped.
