@@ -180,7 +180,7 @@ public class BoardManager : MonoBehaviour
 
     void OnCellChanged(Vector2Int pos, Cell cell)
     {
-        m_ChunkRenderer.UpdateCell(cell, new Vector2Int(pos.x, pos.y));
+        m_ChunkRenderer.UpdateCell(cell, pos);
         switch (cell.State)
         {
             case CellState.Graved:

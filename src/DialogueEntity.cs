@@ -119,7 +119,7 @@ public class DialogueEntity : BoardEntity
         else
         {
             UpdateDialogue();
-            return (null);
+            return null;
         }
     }
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using PlayerPrefs = UnityEngine.PlayerPrefs;
 
 [CreateAssetMenu(fileName = "NewDialogue", menuName = "ScriptableObjects/Dialogue", order = 1)]
 public class DialogueObject : ScriptableObject

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using PlayerPrefs = UnityEngine.PlayerPrefs;
 
 [System.Serializable]
 [CreateAssetMenu(fileName = "NewDialogueTree", menuName = "ScriptableObjects/Dialogue Tree", order = 1)]
