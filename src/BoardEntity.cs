@@ -33,9 +33,8 @@ public class BoardEntity : MonoBehaviour
         // The move succeeds only onto a non-hidden cell that no other entity holds.
         if (BoardManager.CheckCollision(newPos))
         {
-            BoardPosition = newPos;
-            // Lower rows draw on top, as in SetPosition.
-            m_SpriteRenderer.sortingOrder = 1024 - BoardPosition.y;
+            // Also sets the draw order from the new row.
+            SetPosition(newPos);
             return true;
         }
 
